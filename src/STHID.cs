@@ -457,7 +457,7 @@ namespace Obvodex.STFamily
                         buffer2);
                     // The device path string starts right after the 4-byte cbSize field of the
                     // detail buffer.
-                    devicePathName = new IntPtr(buffer.ToInt32() + 4);
+                    devicePathName = new IntPtr(buffer.ToInt64() + 4);
 
 
                     device = new STFamilyDevice();
