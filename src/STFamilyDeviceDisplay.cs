@@ -592,15 +592,7 @@ namespace Obvodex.STFamily
 			int returnValue = -1;
 
 			//Determine if the directory exists, since we can only write to a directory that we know exists.
-			string[] directoryParser = filePathName.Split('\\');
-			string filePath = string.Empty;
-
-			for (int counter = 0; counter < directoryParser.Length - 1; counter++)
-			{
-				filePath += directoryParser[counter] + "\\";
-			}
-
-			DirectoryInfo directoryToTest = new DirectoryInfo(filePath);
+			DirectoryInfo directoryToTest = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(filePathName)));
 			   
 			if (directoryToTest.Exists == true)
 			{
