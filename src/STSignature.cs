@@ -558,7 +558,9 @@ namespace Obvodex.STFamily
             {
                 this._drawArea = new Bitmap(imageWidthInPixels, imageHeightInPixels, PixelFormat.Format32bppArgb);
                 this.DrawSignature();
-                Clipboard.SetImage(this._drawArea);
+                // The clipboard keeps a copy of its own: Mono's reads the image only when it is
+                // asked for it, after the draw area is disposed.
+                Clipboard.SetImage(new Bitmap(this._drawArea));
                 this._drawArea.Dispose();
                 result = 0;
             }
@@ -853,13 +855,7 @@ namespace Obvodex.STFamily
             int result = -1;
 
             // Test to make sure we have a valid file path and name
-            string[] sigParse = filePathName.Split('\\');
-            string sigParseRebuild = string.Empty;
-            for (int i = 0; i < sigParse.Length - 1; i++)
-            {
-                sigParseRebuild += sigParse[i] + "\\";
-            }
-            DirectoryInfo sigDir = new DirectoryInfo(sigParseRebuild);
+            DirectoryInfo sigDir = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(filePathName)));
             if (sigDir.Exists)
             {
                 try
@@ -913,15 +909,8 @@ namespace Obvodex.STFamily
         public int SaveAsImage(ImageType saveType, int imageWidthInPixels, int imageHeightInPixels, string filePathName)
         {
             int result = -1;
-            string[] sigParse = filePathName.Split('\\');
-
             // Test to make sure we have a valid file path and name
-            string sigParseRebuild = string.Empty;
-            for (int i = 0; i < sigParse.Length - 1; i++)
-            {
-                sigParseRebuild += sigParse[i] + "\\";
-            }
-            DirectoryInfo sigDir = new DirectoryInfo(sigParseRebuild);
+            DirectoryInfo sigDir = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(filePathName)));
             if (sigDir.Exists)
             {
                 if ((imageHeightInPixels > 0) && (imageWidthInPixels > 0))
