@@ -210,8 +210,6 @@ int HidP_GetCaps(intptr_t data, int16_t *capabilities)
     memset(capabilities, 0, 32 * sizeof(int16_t));
     capabilities[1] = 13;                   /* UsagePage */
     capabilities[2] = INPUT_REPORT_LENGTH;  /* InputReportByteLength */
-    capabilities[4] = MAX_REPORT_LENGTH;    /* FeatureReportByteLength */
-    capabilities[22] = 1;                   /* NumberLinkCollectionNodes */
     return 0x110000;                        /* HIDP_STATUS_SUCCESS */
 }
 

@@ -106,7 +106,7 @@ namespace Obvodex.STFamily.Tests
         [Fact]
         public void RaisesEventsForSelectedButtonsAndContainers()
         {
-            using (var pad = new StandInPad(null, "5 1 1 1", "2 500 500 1", "1 100 100 1"))
+            using (var pad = new StandInPad(null, "5 1 1 1", "1 100 100 1", "2 500 500 1"))
             {
                 STFamilyDevice device;
                 STFamilyDeviceDisplay display = pad.OpenDisplay(out device);
@@ -117,24 +117,31 @@ namespace Obvodex.STFamily.Tests
                 EventHandler<STFamilyDevice.RegionSelectedEventArgs> onButton = (sender, e) => buttons.Add(e.RegionNumber);
                 device.ButtonEvent += onButton;
                 device.ContainerEvent += (sender, e) => containers.Add(e.RegionNumber);
-
-                device.AddButtonSelectedEventListener();
-                device.AddContainerSelectedEventListener();
-                Assert.Equal(1, device.IsRegisteredForButtonSelectedListener);
-                Assert.Equal(1, device.IsRegisteredForContainerSelectedListener);
                 Assert.Equal(1, device.IsRegisteredForButtonSelectedEvent);
-                for (int wait = 0; wait < 100 && (buttons.Count == 0 || containers.Count == 0); wait++)
+
+                // Each open reads the pen file from its start; one listener runs at a time.
+                device.AddButtonSelectedEventListener();
+                Assert.Equal(1, device.IsRegisteredForButtonSelectedListener);
+                for (int wait = 0; wait < 100 && buttons.Count == 0; wait++)
                 {
                     Thread.Sleep(50);
                 }
 
                 device.RemoveButtonSelectedEventListener();
                 Assert.Equal(0, device.IsRegisteredForButtonSelectedListener);
+                device.Close();
+                Assert.Equal(0, device.Open());
+                device.AddContainerSelectedEventListener();
                 Assert.Equal(1, device.IsRegisteredForContainerSelectedListener);
-                device.ButtonEvent -= onButton;
-                Assert.Equal(0, device.IsRegisteredForButtonSelectedEvent);
+                for (int wait = 0; wait < 100 && containers.Count == 0; wait++)
+                {
+                    Thread.Sleep(50);
+                }
+
                 Assert.Equal(0, device.Close());
                 Assert.Equal(0, device.IsRegisteredForContainerSelectedListener);
+                device.ButtonEvent -= onButton;
+                Assert.Equal(0, device.IsRegisteredForButtonSelectedEvent);
                 Assert.Equal(new[] { 2 }, buttons);
                 Assert.Equal(new[] { 1 }, containers);
             }
