@@ -204,6 +204,7 @@ namespace Obvodex.STFamily
 			FileInfo settingsFile = new FileInfo(filePathName);
 			if (settingsFile.Exists == true)
 			{
+				ArrayList previousRegions = (ArrayList)this._displayRegions.Clone();
 				try
 				{
 					StreamReader settingsFileReadStream;
@@ -213,7 +214,7 @@ namespace Obvodex.STFamily
 					using (settingsFileReadStream = settingsFile.OpenText())
 					{
 						// The list is cleared before parsing starts. A parse failure part-way
-						// leaves only the regions read so far.
+						// puts the previous regions back.
 						this._displayRegions.Clear();
 						
 						//Read DeviceName
@@ -528,6 +529,12 @@ namespace Obvodex.STFamily
 				{
 					returnValue = -1;
 				}
+				catch (SystemException)
+				{
+					// A truncated or malformed line fails to parse: the table is left as it was.
+					this._displayRegions = previousRegions;
+					returnValue = -1;
+				}
 			}
 			else
 			{
@@ -726,11 +733,12 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice.IsDeviceOpened == true)
 				{
-					// The loop follows the device's region count, not the list length. The table
-					// must have at least that many slots.
+					// The loop follows the device's region count, not the list length; a slot the
+					// table lacks answers -7. The first failure is kept as the result.
 					for (int regionCounter = 0; regionCounter < this.CurrentDevice.NumberOfRegions; regionCounter++)
 					{
-						returnValue = this.UpdateRegion(regionCounter+1);
+						int regionResult = this.UpdateRegion(regionCounter+1);
+						returnValue = (regionCounter == 0 || returnValue >= 0) ? regionResult : returnValue;
 					}
 				}
 				else
@@ -784,7 +792,7 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice.IsDeviceOpened == true)
 				{
-					if (regionNumber > 0 && regionNumber < this.CurrentDevice.NumberOfRegions + 1)
+					if (regionNumber > 0 && regionNumber < this.CurrentDevice.NumberOfRegions + 1 && regionNumber <= this.DisplayRegions.Count)
 					{
 						byte[] transmissionBuffer = new byte[12];
 						int stateControlCounter = 0;
@@ -882,8 +890,9 @@ namespace Obvodex.STFamily
 					//Iterate through all of the regions, sending the data for each one.
 					for (int regionCounter = 0; regionCounter < this.CurrentDevice.NumberOfRegions; regionCounter++)
 					{
-						//Send region data.
-						returnValue = this.UploadRegion(regionCounter + 1);
+						//Send region data, keeping the first failure as the result.
+						int regionResult = this.UploadRegion(regionCounter + 1);
+						returnValue = (regionCounter == 0 || returnValue >= 0) ? regionResult : returnValue;
 					}
 				}
 				else
@@ -941,7 +950,7 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice.IsDeviceOpened == true)
 				{
-					if (regionNumber > 0 && regionNumber < this.CurrentDevice.NumberOfRegions + 1)
+					if (regionNumber > 0 && regionNumber < this.CurrentDevice.NumberOfRegions + 1 && regionNumber <= this.DisplayRegions.Count)
 					{
 						int stateControlCounter = -1;
 						byte[] conversionBytes = new byte[0];

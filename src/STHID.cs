@@ -90,7 +90,7 @@ namespace Obvodex.STFamily
         internal static extern bool HidD_FlushQueue(SafeFileHandle HidDeviceObject);
 
         [DllImport("hid.dll", EntryPoint = "HidD_FreePreparsedData")]
-        internal static extern bool HidD_FreePreparsedData(ref IntPtr PreparsedData);
+        internal static extern bool HidD_FreePreparsedData(IntPtr PreparsedData);
 
         [DllImport("hid.dll", EntryPoint = "HidD_GetAttributes")]
         internal static extern bool HidD_GetAttributes(SafeFileHandle HidDeviceObject, ref HiddAttributes Attributes);
@@ -179,7 +179,7 @@ namespace Obvodex.STFamily
             ref int lpNumberOfBytesRead,
             ref Overlapped lpOverlapped);
 
-        [DllImport("kernel32.dll", EntryPoint = "WaitForMultipleObject")]
+        [DllImport("kernel32.dll", EntryPoint = "WaitForMultipleObjects")]
         internal static extern unsafe int WaitForMultipleObject(
             int nCount,
             IntPtr* lpHandles,
@@ -203,7 +203,7 @@ namespace Obvodex.STFamily
             IntPtr NotificationFilter,
             int Flags);
 
-        [DllImport("user32.dll", EntryPoint = "SetupDiCreateDeviceInfoList")]
+        [DllImport("setupapi.dll", EntryPoint = "SetupDiCreateDeviceInfoList")]
         internal static extern int SetupDiCreateDeviceInfoList(ref Guid ClassGuid, int hwndParent);
 
         [DllImport("user32.dll", EntryPoint = "UnregisterDeviceNotification")]
@@ -274,8 +274,8 @@ namespace Obvodex.STFamily
         {
             int intReturn = -1;
             var HidPreparsedData = IntPtr.Zero;
-            // The preparsed data is needed by every HidP call below. The result of this call is
-            // not checked.
+            // The preparsed data is needed by every HidP call below, and is freed before the
+            // return. The result of this call is not checked.
             HidD_GetPreparsedData(hidHandle, ref HidPreparsedData);
 
             var capabilities = new HidpCapabilities();
@@ -368,6 +368,7 @@ namespace Obvodex.STFamily
 
             }
 
+            HidD_FreePreparsedData(HidPreparsedData);
             return intReturn;
         }
 
@@ -463,6 +464,7 @@ namespace Obvodex.STFamily
                     device = new STFamilyDevice();
                     device.DevicePathName = Marshal.PtrToStringAuto(devicePathName);
                     deviceData = (SPDeviceInfoData)Marshal.PtrToStructure(buffer2, typeof(SPDeviceInfoData));
+                    Marshal.FreeHGlobal(buffer2);
                     device.DeviceInstance = deviceData.DeviceInstance;
                     Marshal.FreeHGlobal(buffer);
                     // Access 0 opens the device for querying only. Attributes and capabilities can
@@ -519,6 +521,8 @@ namespace Obvodex.STFamily
                     index = index + 1;
                 }
             }
+
+            SetupDiDestroyDeviceInfoList(deviceInfoSet);
 
             // Entries with product 512 are rebuilt as ST1500U objects with the listed fields
             // copied over. All other entries are returned as the same objects that were collected.

@@ -581,7 +581,8 @@ namespace Obvodex.STFamily
         {
             // Cropping stretches rather than shifts. Each point moves by a share of the gap that
             // falls off linearly towards the far side of the bounding box, so the box ends up
-            // touching the edge and the opposite side stays in place.
+            // touching the edge and the opposite side stays in place. Where all points share an X
+            // (or a Y), the box has no width (or height) and every point takes a share of 0.
             int sigXMin = 65535;
             int sigXMax = 00000;
             int sigYMin = 65535;
@@ -621,7 +622,7 @@ namespace Obvodex.STFamily
                     for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
                     {
                         // Proportional to the existing point
-                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin) / (double)(sigXMax - sigXMin);
+                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin) / (double)Math.Max(1, sigXMax - sigXMin);
                         double invertedProportionX = (1 - proportionX);
 
                         // Move the digital signature point.
@@ -642,7 +643,7 @@ namespace Obvodex.STFamily
                     for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
                     {
                         // Proportional to the existing point
-                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin) / (double)(sigXMax - sigXMin);
+                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin) / (double)Math.Max(1, sigXMax - sigXMin);
                         // Example: with X from 0 to 10000, a point at 10000 moves by 55535 to
                         // 65535, and a point at 5000 moves by about half that.
                         double proportionalXAdjust = (proportionX * (65535 - sigXMax));
@@ -662,7 +663,7 @@ namespace Obvodex.STFamily
                     for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
                     {
                         // Proportional to the existing point
-                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin) / (double)(sigYMax - sigYMin);
+                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin) / (double)Math.Max(1, sigYMax - sigYMin);
                         double invertedProportionY = (1 - proportionY);
 
                         // Move the digital signature point.
@@ -681,7 +682,7 @@ namespace Obvodex.STFamily
                     for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
                     {
                         // Proportional to the existing point
-                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin) / (double)(sigYMax - sigYMin);
+                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin) / (double)Math.Max(1, sigYMax - sigYMin);
                         double proportionalYAdjust = (proportionY * (65535 - sigYMax));
 
                         // Move the digital signature point.
@@ -935,10 +936,11 @@ namespace Obvodex.STFamily
 
                     string[] splitExt = filePathName.Split('.');
                     // The file extension is replaced or added to match saveType, e.g. "sig.txt"
-                    // with PNG becomes "sig.png". The extension comparison ignores case.
+                    // with PNG becomes "sig.png". The extension comparison ignores case. A dot in a
+                    // folder's name is no extension: "out.d/sig" becomes "out.d/sig.png".
                     if (splitExt[splitExt.Length - 1].ToUpper() != saveType.ToString().ToUpper())
                     {
-                        if (splitExt.Length > 1)
+                        if (Path.GetFileName(filePathName).Contains("."))
                         {
                             filePathName = string.Empty;
                             for (int i = 0; i < splitExt.Length - 1; i++)
@@ -952,8 +954,16 @@ namespace Obvodex.STFamily
                         }
                         filePathName += saveType.ToString().ToLower();
                     }
-                    this._drawArea.Save(filePathName, CodecInfo[Codecs], Params);
-                    this._drawArea.Dispose();
+                    try
+                    {
+                        this._drawArea.Save(filePathName, CodecInfo[Codecs], Params);
+                    }
+                    finally
+                    {
+                        // Released even when the save throws, e.g. for a locked file.
+                        this._drawArea.Dispose();
+                        Params.Dispose();
+                    }
                     result = 0;
                 }
                 else

@@ -95,6 +95,11 @@ int SetupDiGetDeviceInterfaceDetail(intptr_t set, void *data, uint8_t *detail, i
     return 1;
 }
 
+int SetupDiDestroyDeviceInfoList(intptr_t set)
+{
+    return set == SET_HANDLE;
+}
+
 /* ---- kernel32.dll ---- */
 
 intptr_t CreateFile(const char *name, uint32_t access, uint32_t share, void *security,
@@ -201,6 +206,11 @@ int HidD_GetAttributes(intptr_t handle, hid_attributes *attributes)
 int HidD_GetPreparsedData(intptr_t handle, intptr_t *data)
 {
     *data = handle;
+    return 1;
+}
+
+int HidD_FreePreparsedData(intptr_t data)
+{
     return 1;
 }
 

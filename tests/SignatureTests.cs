@@ -141,6 +141,15 @@ namespace Obvodex.STFamily.Tests
         }
 
         [Fact]
+        public void CropsATapIntoTheCorner()
+        {
+            var signature = new STSignature();
+            signature.AddPoint(Point(500, 700));
+            Assert.Equal(0, signature.CropSignature(STSignature.Crop.Left | STSignature.Crop.Top));
+            Assert.Equal("0,0", Strokes(signature)[0][0]);
+        }
+
+        [Fact]
         public void SavesAndReadsSignatureFiles()
         {
             using (var pad = new StandInPad())
@@ -188,6 +197,9 @@ namespace Obvodex.STFamily.Tests
 
                 Assert.Equal(0, signature.SaveAsImage(STSignature.ImageType.PNG, 200, 100, Path.Combine(pad.Folder, "kept.PNG")));
                 Assert.True(File.Exists(Path.Combine(pad.Folder, "kept.PNG")));
+                Directory.CreateDirectory(Path.Combine(pad.Folder, "out.d"));
+                Assert.Equal(0, signature.SaveAsImage(STSignature.ImageType.PNG, 200, 100, Path.Combine(pad.Folder, "out.d", "plain")));
+                Assert.True(File.Exists(Path.Combine(pad.Folder, "out.d", "plain.png")));
                 Assert.Equal(-1, signature.SaveAsImage(STSignature.ImageType.PNG, 0, 100, Path.Combine(pad.Folder, "none.png")));
                 Assert.Equal(-5, signature.SaveAsImage(STSignature.ImageType.PNG, 200, 100, Path.Combine(pad.Folder, "missing", "none.png")));
             }
