@@ -159,14 +159,16 @@ namespace Obvodex.STFamily
         internal string DevicePathName { get; set; }
 
         /// <summary>
-        /// The overlapped handle that input reports are read through.
+        /// The overlapped handle that input reports are read through; an invalid handle while the
+        /// pad is not open.
         /// </summary>
-        internal SafeFileHandle DeviceReadHandle { get; set; }
+        internal SafeFileHandle DeviceReadHandle { get; set; } = new SafeFileHandle(new IntPtr(-1), false);
 
         /// <summary>
-        /// The handle that feature reports go through.
+        /// The handle that feature reports go through; an invalid handle while the pad is not open,
+        /// so a report sent or read then fails instead of throwing.
         /// </summary>
-        internal SafeFileHandle DeviceWriteHandle { get; set; }
+        internal SafeFileHandle DeviceWriteHandle { get; set; } = new SafeFileHandle(new IntPtr(-1), false);
 
         internal short InputReportByteLength { get; set; }
 
@@ -588,11 +590,13 @@ namespace Obvodex.STFamily
             if (this.DeviceReadHandle != null)
             {
                 this.DeviceReadHandle.Close();
+                this.DeviceReadHandle = new SafeFileHandle(new IntPtr(-1), false);
             }
 
             if (this.DeviceWriteHandle != null)
             {
                 this.DeviceWriteHandle.Close();
+                this.DeviceWriteHandle = new SafeFileHandle(new IntPtr(-1), false);
             }
         }
 

@@ -464,15 +464,16 @@ namespace Obvodex.STFamily
 
             // Centring moves the bounding box so that its left and top gap equals (65535 - extent)
             // / 2. For example, X spanning 1000 to 11000 gives (65535 - 10000) / 2 rounded =
-            // 27768, so every X is shifted by +26768.
-            if (alignType == Align.Center)
+            // 27768, so every X is shifted by +26768. Top and Bottom centre X alone, Left and Right
+            // centre Y alone.
+            if (alignType == Align.Center || alignType == Align.Top || alignType == Align.Bottom || alignType == Align.Left || alignType == Align.Right)
             {
                 // Calculate the offset of the X and Y points respectively
                 int sigXDifference = sigXMax - sigXMin;
                 int sigYDifference = sigYMax - sigYMin;
 
-                int sigMiddleX = (int)Math.Round(((double)(ushort.MaxValue - sigXDifference) / 2));
-                int sigMiddleY = (int)Math.Round(((double)(ushort.MaxValue - sigYDifference) / 2));
+                int sigMiddleX = (alignType == Align.Left || alignType == Align.Right) ? sigXMin : (int)Math.Round(((double)(ushort.MaxValue - sigXDifference) / 2));
+                int sigMiddleY = (alignType == Align.Top || alignType == Align.Bottom) ? sigYMin : (int)Math.Round(((double)(ushort.MaxValue - sigYDifference) / 2));
 
                 // Move to the right
                 if (sigMiddleX > sigXMin)
@@ -709,12 +710,13 @@ namespace Obvodex.STFamily
             FileInfo sigFile = new FileInfo(filePathName);
             if (sigFile.Exists)
             {
+                ArrayList previousSignature = (ArrayList)this._signature.Clone();
                 try
                 {
                     using (StreamReader sw = sigFile.OpenText())
                     {
-                        // The current signature is cleared before parsing, so a read that fails
-                        // partway leaves only the points read so far.
+                        // The current signature is cleared before parsing, and put back when a
+                        // read fails partway.
                         this._signature.Clear();
                         STSignaturePoint currentPoint;
                         string currentLine = string.Empty;
@@ -727,7 +729,7 @@ namespace Obvodex.STFamily
                             if (currentLine != "")
                             {
                                 // A malformed line makes Parse throw FormatException, or indexing
-                                // throw IndexOutOfRangeException; neither is caught here.
+                                // throw IndexOutOfRangeException; both are caught below.
                                 string[] sendLine = currentLine.Split(',', '-', ' ');
                                 currentPoint.X = System.Int32.Parse(sendLine[0]);
                                 currentPoint.Y = System.Int32.Parse(sendLine[1]);
@@ -766,6 +768,11 @@ namespace Obvodex.STFamily
                 }
                 catch (SecurityException)
                 {
+                    result = -1;
+                }
+                catch (SystemException)
+                {
+                    this._signature = previousSignature;
                     result = -1;
                 }
 

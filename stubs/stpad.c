@@ -226,6 +226,7 @@ int HidP_GetCaps(intptr_t data, int16_t *capabilities)
 int HidD_SetFeature(intptr_t handle, const uint8_t *report, int length)
 {
     const char *log = getenv("STPAD_LOG");
+    if (handle < DEVICE_HANDLE_BASE || handle >= next_device_handle) return 0;
     pthread_mutex_lock(&lock);
     if (log) {
         FILE *file = fopen(log, "a");
@@ -246,6 +247,7 @@ int HidD_SetFeature(intptr_t handle, const uint8_t *report, int length)
 int HidD_GetFeature(intptr_t handle, uint8_t *report, int length)
 {
     uint8_t id = report[0];
+    if (handle < DEVICE_HANDLE_BASE || handle >= next_device_handle) return 0;
     pthread_mutex_lock(&lock);
     if (report_lengths[0x66] == 0) keep_report(default_settings, 7);
     memset(report + 1, 0, length - 1);

@@ -102,13 +102,13 @@ namespace Obvodex.STFamily.Tests
         [Theory]
         [InlineData(STSignature.Align.None, "1000,2000", "11000,6000")]
         [InlineData(STSignature.Align.TopLeft, "0,0", "10000,4000")]
-        [InlineData(STSignature.Align.Top, "1000,0", "11000,4000")]
+        [InlineData(STSignature.Align.Top, "27768,0", "37768,4000")]
         [InlineData(STSignature.Align.TopRight, "55535,0", "65535,4000")]
-        [InlineData(STSignature.Align.Left, "0,2000", "10000,6000")]
+        [InlineData(STSignature.Align.Left, "0,30768", "10000,34768")]
         [InlineData(STSignature.Align.Center, "27768,30768", "37768,34768")]
-        [InlineData(STSignature.Align.Right, "55535,2000", "65535,6000")]
+        [InlineData(STSignature.Align.Right, "55535,30768", "65535,34768")]
         [InlineData(STSignature.Align.BottomLeft, "0,61535", "10000,65535")]
-        [InlineData(STSignature.Align.Bottom, "1000,61535", "11000,65535")]
+        [InlineData(STSignature.Align.Bottom, "27768,61535", "37768,65535")]
         [InlineData(STSignature.Align.BottomRight, "55535,61535", "65535,65535")]
         public void AlignsTheSignatureOnThePad(STSignature.Align alignType, string first, string last)
         {
@@ -170,6 +170,10 @@ namespace Obvodex.STFamily.Tests
                 Assert.Equal(0, Signed().SaveAsFile("again.txt"));
                 Directory.SetCurrentDirectory(current);
                 Assert.Equal(File.ReadAllText(file), File.ReadAllText(Path.Combine(pad.Folder, "again.txt")));
+
+                File.WriteAllText(Path.Combine(pad.Folder, "cut.txt"), "100,200-40 10\n");
+                Assert.Equal(-1, read.GetSignatureFromFile(Path.Combine(pad.Folder, "cut.txt")));
+                Assert.Equal("100,200", Strokes(read)[1][0]);
 
                 Assert.Equal(-5, read.SaveAsFile(Path.Combine(pad.Folder, "missing", "signature.txt")));
                 Assert.Equal(-5, read.GetSignatureFromFile(Path.Combine(pad.Folder, "missing.txt")));
