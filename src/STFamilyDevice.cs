@@ -587,17 +587,10 @@ namespace Obvodex.STFamily
 
         private void ReleaseHandles()
         {
-            if (this.DeviceReadHandle != null)
-            {
-                this.DeviceReadHandle.Close();
-                this.DeviceReadHandle = new SafeFileHandle(new IntPtr(-1), false);
-            }
-
-            if (this.DeviceWriteHandle != null)
-            {
-                this.DeviceWriteHandle.Close();
-                this.DeviceWriteHandle = new SafeFileHandle(new IntPtr(-1), false);
-            }
+            this.DeviceReadHandle.Close();
+            this.DeviceReadHandle = new SafeFileHandle(new IntPtr(-1), false);
+            this.DeviceWriteHandle.Close();
+            this.DeviceWriteHandle = new SafeFileHandle(new IntPtr(-1), false);
         }
 
         private int SendRunMode(RunMode selectedRunMode)
