@@ -162,13 +162,13 @@ namespace Obvodex.STFamily
         /// The overlapped handle that input reports are read through; an invalid handle while the
         /// pad is not open.
         /// </summary>
-        internal SafeFileHandle DeviceReadHandle { get; set; } = new SafeFileHandle(new IntPtr(-1), false);
+        internal SafeFileHandle DeviceReadHandle { get; set; } = new SafeFileHandle(new IntPtr(STHID.InvalidHandleValue), false);
 
         /// <summary>
         /// The handle that feature reports go through; an invalid handle while the pad is not open,
         /// so a report sent or read then fails instead of throwing.
         /// </summary>
-        internal SafeFileHandle DeviceWriteHandle { get; set; } = new SafeFileHandle(new IntPtr(-1), false);
+        internal SafeFileHandle DeviceWriteHandle { get; set; } = new SafeFileHandle(new IntPtr(STHID.InvalidHandleValue), false);
 
         internal short InputReportByteLength { get; set; }
 
@@ -588,9 +588,9 @@ namespace Obvodex.STFamily
         private void ReleaseHandles()
         {
             this.DeviceReadHandle.Close();
-            this.DeviceReadHandle = new SafeFileHandle(new IntPtr(-1), false);
+            this.DeviceReadHandle = new SafeFileHandle(new IntPtr(STHID.InvalidHandleValue), false);
             this.DeviceWriteHandle.Close();
-            this.DeviceWriteHandle = new SafeFileHandle(new IntPtr(-1), false);
+            this.DeviceWriteHandle = new SafeFileHandle(new IntPtr(STHID.InvalidHandleValue), false);
         }
 
         private int SendRunMode(RunMode selectedRunMode)

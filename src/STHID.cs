@@ -180,7 +180,7 @@ namespace Obvodex.STFamily
             ref Overlapped lpOverlapped);
 
         [DllImport("kernel32.dll", EntryPoint = "WaitForMultipleObjects")]
-        internal static extern unsafe int WaitForMultipleObject(
+        internal static extern unsafe int WaitForMultipleObjects(
             int nCount,
             IntPtr* lpHandles,
             bool bWaitAll,
@@ -524,13 +524,13 @@ namespace Obvodex.STFamily
 
             SetupDiDestroyDeviceInfoList(deviceInfoSet);
 
-            // Entries with product 512 are rebuilt as ST1500U objects with the listed fields
+            // Entries with product 0x200 are rebuilt as ST1500U objects with the listed fields
             // copied over. All other entries are returned as the same objects that were collected.
             STFamilyDevice[] detectedDevices = new STFamilyDevice[devices.Count];
             for (int j = 0; j < devices.Count; j++)
             {
-                if (((STFamilyDevice)devices[j]).VendorID == int.Parse("6395")
-                    && ((STFamilyDevice)devices[j]).ProductID == int.Parse("512"))
+                if (((STFamilyDevice)devices[j]).VendorID == 0x18FB
+                    && ((STFamilyDevice)devices[j]).ProductID == 0x200)
                 {
                     var device1500U = new ST1500U();
                     device1500U.DevicePathName = ((STFamilyDevice)devices[j]).DevicePathName;
@@ -579,8 +579,8 @@ namespace Obvodex.STFamily
         }
 
         /// <summary>
-        /// Opens the pad for overlapped reads. 3221225472 is GenericRead | GenericWrite (2147483648
-        /// + 1073741824). Stores the handle on device and returns 0 only if it is valid.
+        /// Opens the pad for overlapped reads with GenericRead | GenericWrite access. Stores the
+        /// handle on device and returns 0 only if it is valid.
         /// </summary>
         internal static int GetReadHandle(STFamilyDevice device)
         {
@@ -594,7 +594,7 @@ namespace Obvodex.STFamily
 
             device.DeviceReadHandle = CreateFile(
                 device.DevicePathName,
-                3221225472,
+                GenericRead | GenericWrite,
                 FileShareRead | FileShareWrite,
                 ref security,
                 OpenExisting,
@@ -625,7 +625,7 @@ namespace Obvodex.STFamily
 
             device.DeviceWriteHandle = CreateFile(
                 device.DevicePathName,
-                3221225472,
+                GenericRead | GenericWrite,
                 FileShareRead | FileShareWrite,
                 ref security,
                 OpenExisting,
