@@ -545,9 +545,9 @@ namespace Obvodex.STFamily
 		}
 
 		/// <summary>
-		/// Uses report 0x66 with 0x80 in the last byte, unlike the plain set (0x00) and the upload
-		/// (0x01). It then reads the report back to refresh the cached values with whatever the
-		/// device now holds.
+		/// Uses the display settings report with 0x80 in the last byte, unlike the plain set (0x00)
+		/// and the upload (0x01). It then reads the report back to refresh the cached values with
+		/// whatever the device now holds.
 		/// </summary>
 		public int ResetDisplaySettingsDefaults()
 		{
@@ -557,9 +557,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice.IsDeviceOpened == true)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 					transmissionBuffer[1] = (byte)this._brightness;			
 					transmissionBuffer[2] = (byte)this._contrast;	
 					transmissionBuffer[3] = (byte)this._saturationR;	
@@ -763,9 +763,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice.IsDeviceOpened == true)
 				{
-					byte[] transmissionBuffer = new byte[2];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.SetDisplayContent];
 
-					transmissionBuffer[0] = 0x65;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.SetDisplayContent;
 					transmissionBuffer[1] = (byte)contentType;
 					
 					returnValue = STHID.SetFeatureReport(transmissionBuffer, this.CurrentDevice);
@@ -794,10 +794,10 @@ namespace Obvodex.STFamily
 				{
 					if (regionNumber > 0 && regionNumber < this.CurrentDevice.NumberOfRegions + 1 && regionNumber <= this.DisplayRegions.Count)
 					{
-						byte[] transmissionBuffer = new byte[12];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.SetUpdateRegion];
 						int stateControlCounter = 0;
 
-						transmissionBuffer[0] = 0x71;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.SetUpdateRegion;
 						transmissionBuffer[1] = (byte)regionNumber;
 					
 						//State Control Byte
@@ -852,10 +852,10 @@ namespace Obvodex.STFamily
 						transmissionBuffer[2] = (byte)stateControlCounter;
 						transmissionBuffer[3] = 0x00;					//Reserved byte
 
-						transmissionBuffer[8] = (byte)0x00;
-						transmissionBuffer[9] = (byte)0x00;
-						transmissionBuffer[10] = (byte)0x00;
-						transmissionBuffer[11] = (byte)0x00;
+						transmissionBuffer[8] = 0x00;
+						transmissionBuffer[9] = 0x00;
+						transmissionBuffer[10] = 0x00;
+						transmissionBuffer[11] = 0x00;
 
 
 						returnValue = STHID.SetFeatureReport(transmissionBuffer, this.CurrentDevice);
@@ -916,9 +916,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice.IsDeviceOpened == true)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 					transmissionBuffer[1] = (byte)this._brightness;			
 					transmissionBuffer[2] = (byte)this._contrast;	
 					transmissionBuffer[3] = (byte)this._saturationR;	
@@ -954,9 +954,9 @@ namespace Obvodex.STFamily
 					{
 						int stateControlCounter = -1;
 						byte[] conversionBytes = new byte[0];
-						byte[] transmissionBuffer = new byte[41];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.SetRegionInformation];
 
-						transmissionBuffer[0] = 0x70;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.SetRegionInformation;
 						transmissionBuffer[1] = (byte)regionNumber;
 						
 						//State Control Byte, Region Type Determination
@@ -1050,7 +1050,7 @@ namespace Obvodex.STFamily
 							transmissionBuffer[28] = 0x00;
 							transmissionBuffer[29] = 0x00;
 							transmissionBuffer[30] = 0x00;
-							transmissionBuffer[32] = 0x00;
+							transmissionBuffer[31] = 0x00;
 							transmissionBuffer[32] = 0x00;
 							transmissionBuffer[33] = 0x00;
 							transmissionBuffer[34] = 0x00;
@@ -1126,12 +1126,12 @@ namespace Obvodex.STFamily
 									}
 									else
 									{
-										transmissionBuffer[29 + arrayPointer] = (byte)0x00;
+										transmissionBuffer[29 + arrayPointer] = 0x00;
 									}
 								}
 
 								//Finish up the char array by wrapping it with NULLs
-								transmissionBuffer[29 + arrayPointer] = (byte)0x00;
+								transmissionBuffer[29 + arrayPointer] = 0x00;
 				
 								returnValue = STHID.SetFeatureReport(transmissionBuffer, this.CurrentDevice);
 							}
@@ -1164,7 +1164,6 @@ namespace Obvodex.STFamily
 									//All extra valid bytes are set to zero because Lines do not use them.
 									transmissionBuffer[27] = 0x00;
 									transmissionBuffer[28] = 0x00;
-									transmissionBuffer[28] = 0x00;
 									transmissionBuffer[29] = 0x00;
 									transmissionBuffer[30] = 0x00;
 									transmissionBuffer[31] = 0x00;
@@ -1173,6 +1172,7 @@ namespace Obvodex.STFamily
 									transmissionBuffer[34] = 0x00;
 									transmissionBuffer[35] = 0x00;
 									transmissionBuffer[36] = 0x00;
+									transmissionBuffer[37] = 0x00;
 									transmissionBuffer[38] = 0x00;
 									transmissionBuffer[39] = 0x00;
 									transmissionBuffer[40] = 0x00;
@@ -1183,10 +1183,10 @@ namespace Obvodex.STFamily
 								{
 									if (((STFamilyRegion)this.DisplayRegions[regionNumber-1]).RegionType == STFamilyDeviceDisplay.RegionType.None)
 									{
-										// An empty slot is sent with the 0x72 report id. The rest
-										// of the buffer is still zero apart from the state byte
-										// and the coordinates filled above.
-										transmissionBuffer[0] = 0x72;
+										// An empty slot is sent with the SetDeleteRegion report
+										// id. The rest of the buffer is still zero apart from the
+										// state byte and the coordinates filled above.
+										transmissionBuffer[0] = (byte)STHID.FeatureReportID.SetDeleteRegion;
 										transmissionBuffer[1] = (byte)regionNumber;
 
 										returnValue = STHID.SetFeatureReport(transmissionBuffer, this.CurrentDevice);
@@ -1324,9 +1324,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice != null)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 
 					int returnValue = STHID.GetFeatureReport(ref transmissionBuffer, this.CurrentDevice);
 					if (returnValue > -1)
@@ -1345,13 +1345,13 @@ namespace Obvodex.STFamily
 				{
 					if (this.CurrentDevice != null)
 					{
-						byte[] transmissionBuffer = new byte[7];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 						
-						transmissionBuffer[0] = 0x66;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 						transmissionBuffer[1] = (byte)value;			
-						// Report 0x66 carries all five settings at once. The other fields come
-						// from the cache, so a stale cache would push old values back to the
-						// device.
+						// The display settings report carries all five settings at once. The other
+						// fields come from the cache, so a stale cache would push old values back to
+						// the device.
 						transmissionBuffer[2] = (byte)this._contrast;	
 						transmissionBuffer[3] = (byte)this._saturationR;	
 						transmissionBuffer[4] = (byte)this._saturationG;	
@@ -1385,9 +1385,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice != null)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 					
 					int returnValue = STHID.GetFeatureReport(ref transmissionBuffer, this.CurrentDevice);
 					if (returnValue > -1)
@@ -1404,9 +1404,9 @@ namespace Obvodex.STFamily
 				{
 					if (this.CurrentDevice != null)
 					{
-						byte[] transmissionBuffer = new byte[7];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 						
-						transmissionBuffer[0] = 0x66;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 						transmissionBuffer[1] = (byte)this._brightness;			
 						transmissionBuffer[2] = (byte)value;	
 						transmissionBuffer[3] = (byte)this._saturationR;	
@@ -1439,9 +1439,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice != null)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 
 					int returnValue = STHID.GetFeatureReport(ref transmissionBuffer, this.CurrentDevice);
 					if (returnValue > -1)
@@ -1458,9 +1458,9 @@ namespace Obvodex.STFamily
 				{
 					if (this.CurrentDevice != null)
 					{
-						byte[] transmissionBuffer = new byte[7];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 						
-						transmissionBuffer[0] = 0x66;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 						transmissionBuffer[1] = (byte)this._brightness;			
 						transmissionBuffer[2] = (byte)this._contrast;	
 						transmissionBuffer[3] = (byte)value;	
@@ -1493,9 +1493,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice != null)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 
 					int returnValue = STHID.GetFeatureReport(ref transmissionBuffer, this.CurrentDevice);
 					if (returnValue > -1)
@@ -1512,9 +1512,9 @@ namespace Obvodex.STFamily
 				{
 					if (this.CurrentDevice != null)
 					{
-						byte[] transmissionBuffer = new byte[7];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 						
-						transmissionBuffer[0] = 0x66;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 						transmissionBuffer[1] = (byte)this._brightness;			
 						transmissionBuffer[2] = (byte)this._contrast;	
 						transmissionBuffer[3] = (byte)this._saturationR;	
@@ -1547,9 +1547,9 @@ namespace Obvodex.STFamily
 			{
 				if (this.CurrentDevice != null)
 				{
-					byte[] transmissionBuffer = new byte[7];
+					byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 					
-					transmissionBuffer[0] = 0x66;
+					transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 
 					int returnValue = STHID.GetFeatureReport(ref transmissionBuffer, this.CurrentDevice);
 					if (returnValue > -1)
@@ -1566,9 +1566,9 @@ namespace Obvodex.STFamily
 				{
 					if (this.CurrentDevice != null)
 					{
-						byte[] transmissionBuffer = new byte[7];
+						byte[] transmissionBuffer = new byte[(int)STHID.FeatureReportLength.GetSetDisplaySettings];
 						
-						transmissionBuffer[0] = 0x66;
+						transmissionBuffer[0] = (byte)STHID.FeatureReportID.GetSetDisplaySettings;
 						transmissionBuffer[1] = (byte)this._brightness;			
 						transmissionBuffer[2] = (byte)this._contrast;	
 						transmissionBuffer[3] = (byte)this._saturationR;	
