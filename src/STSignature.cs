@@ -19,7 +19,7 @@ namespace Obvodex.STFamily
     {
         /// <summary>
         /// Pad coordinates run from 0 to 65535 on both axes, matching ushort.MaxValue, which
-        /// alignment and cropping use as the far edge.
+        /// alignment uses as the far edge.
         /// </summary>
         private const int MaximumPixelsHeight = 65535;
         private const int MaximumPixelsWidth = 65535;
@@ -187,7 +187,7 @@ namespace Obvodex.STFamily
         /// </summary>
         public STSignature()
         {
-            this._signature = new System.Collections.ArrayList();
+            this._signature = new ArrayList();
         }
 
         /// <summary>
@@ -205,11 +205,11 @@ namespace Obvodex.STFamily
             // The 0 to 65535 coordinate is scaled to the bitmap, e.g. X 32768 on a 200 pixel wide
             // image gives about 100. Half the thickness is subtracted so the circle is centred on
             // the point; lineThickness / 2 is integer division, so 1 gives 0.
-            ell.X = (int)Math.Round(((double)pnt.X / (double)65535) * (double)this._drawArea.Width) - (int)Math.Round((double)(lineThickness / 2));
-            ell.Y = (int)Math.Round(((double)pnt.Y / (double)65535) * (double)this._drawArea.Height) - (int)Math.Round((double)(lineThickness / 2));
+            ell.X = (int)Math.Round((double)pnt.X / MaximumPixelsWidth * this._drawArea.Width) - lineThickness / 2;
+            ell.Y = (int)Math.Round((double)pnt.Y / MaximumPixelsHeight * this._drawArea.Height) - lineThickness / 2;
             ell.Width = lineThickness;
             ell.Height = lineThickness;
-            SolidBrush s = new SolidBrush(Color.FromArgb((int)pnt.A, (int)pnt.R, (int)pnt.G, (int)pnt.B));
+            SolidBrush s = new SolidBrush(Color.FromArgb(pnt.A, pnt.R, pnt.G, pnt.B));
             g.FillEllipse(s, ell);
             s.Dispose();
             result = 0;
@@ -227,9 +227,9 @@ namespace Obvodex.STFamily
             int result = -1;
             // The segment is drawn in the colour of its earlier point, so a colour change shows
             // from the following segment on.
-            Pen p = new Pen(Color.FromArgb((int)lastPoint.A, (int)lastPoint.R, (int)lastPoint.G, (int)lastPoint.B), lineThickness);
-            g.DrawLine(p, new Point((int)Math.Round(lastPoint.X / 65535d * this._drawArea.Width), (int)Math.Round(lastPoint.Y / 65535d * this._drawArea.Height)),
-                          new Point((int)Math.Round(currentPoint.X / 65535d * this._drawArea.Width), (int)Math.Round(currentPoint.Y / 65535d * this._drawArea.Height)));
+            Pen p = new Pen(Color.FromArgb(lastPoint.A, lastPoint.R, lastPoint.G, lastPoint.B), lineThickness);
+            g.DrawLine(p, new Point((int)Math.Round((double)lastPoint.X / MaximumPixelsWidth * this._drawArea.Width), (int)Math.Round((double)lastPoint.Y / MaximumPixelsHeight * this._drawArea.Height)),
+                          new Point((int)Math.Round((double)currentPoint.X / MaximumPixelsWidth * this._drawArea.Width), (int)Math.Round((double)currentPoint.Y / MaximumPixelsHeight * this._drawArea.Height)));
             p.Dispose();
             result = 0;
             return result;
@@ -246,8 +246,8 @@ namespace Obvodex.STFamily
             Graphics g = Graphics.FromImage(this._drawArea);
             g.Clear(Color.White);
 
-            STSignaturePoint currentAux = null;
-            STSignaturePoint prevAux = null;
+            STSignaturePoint currentPoint = null;
+            STSignaturePoint previousPoint = null;
 
             // GetSignaturePoint returns -1 when pointInLine passes the end of a segment and -2
             // when lineSegment passes the last segment. The inner loop stops on either value; the
@@ -260,24 +260,24 @@ namespace Obvodex.STFamily
 
                 while (result >= 0)
                 {
-                    currentAux = this.GetSignaturePoint(lineSegment, pointInLine, ref result);
+                    currentPoint = this.GetSignaturePoint(lineSegment, pointInLine, ref result);
                     if (result >= 0)
                     {
                         // Each point gets a dot so that a stroke with a single point still shows.
-                        DrawCircle(g, currentAux, 1);
-                        if (currentAux != null && prevAux != null)
+                        DrawCircle(g, currentPoint, 1);
+                        if (currentPoint != null && previousPoint != null)
                         {
-                            DrawLine(g, prevAux, currentAux, 1);
+                            DrawLine(g, previousPoint, currentPoint, 1);
                         }
 
-                        prevAux = currentAux;
-                        currentAux = null;
+                        previousPoint = currentPoint;
+                        currentPoint = null;
                     }
                     pointInLine++;
                 }
                 // Clearing the previous point keeps separate strokes from being joined by a line.
-                prevAux = null;
-                currentAux = null;
+                previousPoint = null;
+                currentPoint = null;
                 lineSegment++;
                 pointInLine = 1;
                 if (result > -2) result = 0;
@@ -300,7 +300,7 @@ namespace Obvodex.STFamily
             // add to.
             if (this._signature.Count < 1)
             {
-                this._signature.Add(new System.Collections.ArrayList());
+                this._signature.Add(new ArrayList());
             }
             // A null point returns -3 and adds nothing. A pen-up point opens a new segment only
             // when the current one has points, so repeated pen-up points never produce empty
@@ -309,7 +309,7 @@ namespace Obvodex.STFamily
             {
                 if (signaturePoint != null)
                 {
-                    ((System.Collections.ArrayList)this._signature[this._signature.Count - 1]).Add(signaturePoint);
+                    ((ArrayList)this._signature[this._signature.Count - 1]).Add(signaturePoint);
                     result = 0;
                 }
                 else
@@ -317,9 +317,9 @@ namespace Obvodex.STFamily
                     result = -3;
                 }
             }
-            else if (((System.Collections.ArrayList)this._signature[this._signature.Count - 1]).Count != 0)
+            else if (((ArrayList)this._signature[this._signature.Count - 1]).Count != 0)
             {
-                this._signature.Add(new System.Collections.ArrayList());
+                this._signature.Add(new ArrayList());
                 result = 0;
             }
             return result;
@@ -333,22 +333,22 @@ namespace Obvodex.STFamily
             {
                 if (lineSegment - 1 < this.Signature.Count)
                 {
-                    if (pointInLine - 1 < ((System.Collections.ArrayList)this.Signature[lineSegment - 1]).Count)
+                    if (pointInLine - 1 < ((ArrayList)this.Signature[lineSegment - 1]).Count)
                     {
                         if (isBeforeLocation)
                         {
-                            ((System.Collections.ArrayList)this._signature[lineSegment - 1]).Insert(pointInLine - 1, signaturePoint);
+                            ((ArrayList)this._signature[lineSegment - 1]).Insert(pointInLine - 1, signaturePoint);
                             result = 0;
                         }
                         else
                         {
-                            if (((System.Collections.ArrayList)this.Signature[lineSegment - 1]).Count > pointInLine)
+                            if (((ArrayList)this.Signature[lineSegment - 1]).Count > pointInLine)
                             {
-                                ((System.Collections.ArrayList)this._signature[lineSegment - 1]).Insert(pointInLine, signaturePoint);
+                                ((ArrayList)this._signature[lineSegment - 1]).Insert(pointInLine, signaturePoint);
                             }
                             else
                             {
-                                ((System.Collections.ArrayList)this._signature[lineSegment - 1]).Add(signaturePoint);
+                                ((ArrayList)this._signature[lineSegment - 1]).Add(signaturePoint);
                             }
                             result = 0;
                         }
@@ -375,35 +375,35 @@ namespace Obvodex.STFamily
         {
             // Bounds start at the opposite extremes so the first point sets them. With no points
             // they stay at 65535 and 0.
-            int sigXMin = 65535;
-            int sigXMax = 0000000;
-            int sigYMin = 65535;
+            int sigXMin = MaximumPixelsWidth;
+            int sigXMax = MinimumPixelsWidth;
+            int sigYMin = MaximumPixelsHeight;
             // The min/max scan is the same one CropSignature uses; both treat 65535 as the far
             // edge of the pad.
-            int sigYMax = 0000000;
+            int sigYMax = MinimumPixelsHeight;
 
-            for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+            for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
             {
-                for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                 {
                     // Get information to perform crop (x - coordinate)
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X < sigXMin)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X < sigXMin)
                     {
-                        sigXMin = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X;
+                        sigXMin = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X;
                     }
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X > sigXMax)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X > sigXMax)
                     {
-                        sigXMax = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X;
+                        sigXMax = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X;
                     }
 
                     // Get information to perform crop (y - coordinate)
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y < sigYMin)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y < sigYMin)
                     {
-                        sigYMin = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y;
+                        sigYMin = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y;
                     }
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y > sigYMax)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y > sigYMax)
                     {
-                        sigYMax = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y;
+                        sigYMax = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y;
                     }
                 }
             }
@@ -412,12 +412,12 @@ namespace Obvodex.STFamily
             // align the digital signature to the left.
             if ((alignType == Align.BottomLeft) || (alignType == Align.Left) || (alignType == Align.TopLeft))
             {
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Move the digital signature point to the left.
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin;
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X - sigXMin;
                     }
                 }
             }
@@ -425,12 +425,12 @@ namespace Obvodex.STFamily
             {
                 // If alignType has Right or TopRight or Bottomright, 
                 // align the digital signature to the right.
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Move the digital signature point to the right.
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X + (ushort.MaxValue - sigXMax);
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X + (ushort.MaxValue - sigXMax);
                     }
                 }
             }
@@ -439,12 +439,12 @@ namespace Obvodex.STFamily
             // align the digital signature to the bottom.
             if ((alignType == Align.BottomLeft) || (alignType == Align.BottomRight) || (alignType == Align.Bottom))
             {
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Move the digital signature point to the bottom.
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y + (ushort.MaxValue - sigYMax);
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y + (ushort.MaxValue - sigYMax);
                     }
                 }
             }
@@ -452,12 +452,12 @@ namespace Obvodex.STFamily
             {
                 // If alignType has Top or TopRight or Topleft, 
                 // align the digital signature to the top.
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Move the digital signature point to the top.
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin;
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y - sigYMin;
                     }
                 }
             }
@@ -478,23 +478,23 @@ namespace Obvodex.STFamily
                 // Move to the right
                 if (sigMiddleX > sigXMin)
                 {
-                    for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                    for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                     {
-                        for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                        for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                         {
                             // Move the digital signature point to the center horizontally.
-                            ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X + (int)(sigMiddleX - sigXMin);
+                            ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X + (sigMiddleX - sigXMin);
                         }
                     }
                 }
                 else if (sigMiddleX < sigXMin)    // Move to the left
                 {
-                    for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                    for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                     {
-                        for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                        for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                         {
                             // Move the digital signature point to the center horizontally.
-                            ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - (int)(sigXMin - sigMiddleX);
+                            ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X - (sigXMin - sigMiddleX);
                         }
                     }
                 }
@@ -502,23 +502,23 @@ namespace Obvodex.STFamily
                 // Move to the bottom
                 if (sigMiddleY > sigYMin)
                 {
-                    for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                    for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                     {
-                        for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                        for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                         {
                             // Move the digital signature point to the center vertically.
-                            ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y + (int)(sigMiddleY - sigYMin);
+                            ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y + (sigMiddleY - sigYMin);
                         }
                     }
                 }
                 else if (sigMiddleY < sigYMin)      // Move to the top
                 {
-                    for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                    for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                     {
-                        for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                        for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                         {
                             // Move the digital signature point to the center vertically.
-                            ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - (int)(sigYMin - sigMiddleY);
+                            ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y - (sigYMin - sigMiddleY);
                         }
                     }
                 }
@@ -584,33 +584,33 @@ namespace Obvodex.STFamily
             // falls off linearly towards the far side of the bounding box, so the box ends up
             // touching the edge and the opposite side stays in place. Where all points share an X
             // (or a Y), the box has no width (or height) and every point takes a share of 0.
-            int sigXMin = 65535;
-            int sigXMax = 00000;
-            int sigYMin = 65535;
-            int sigYMax = 00000;
+            int sigXMin = MaximumPixelsWidth;
+            int sigXMax = MinimumPixelsWidth;
+            int sigYMin = MaximumPixelsHeight;
+            int sigYMax = MinimumPixelsHeight;
 
-            for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+            for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
             {
-                for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                 {
                     // Get information to perform crop (x - coordinate)
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X < sigXMin)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X < sigXMin)
                     {
-                        sigXMin = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X;
+                        sigXMin = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X;
                     }
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X > sigXMax)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X > sigXMax)
                     {
-                        sigXMax = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X;
+                        sigXMax = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X;
                     }
 
                     // Get information to perform crop (y - coordinate)
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y < sigYMin)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y < sigYMin)
                     {
-                        sigYMin = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y;
+                        sigYMin = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y;
                     }
-                    if (((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y > sigYMax)
+                    if (((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y > sigYMax)
                     {
-                        sigYMax = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y;
+                        sigYMax = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y;
                     }
                 }
             }
@@ -618,79 +618,79 @@ namespace Obvodex.STFamily
             // Crop left side of the signature image
             if ((cropType & Crop.Left) == Crop.Left)
             {
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Proportional to the existing point
-                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin) / (double)Math.Max(1, sigXMax - sigXMin);
+                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X - sigXMin) / Math.Max(1, sigXMax - sigXMin);
                         double invertedProportionX = (1 - proportionX);
 
                         // Move the digital signature point.
                         double proportionalXAdjust = (invertedProportionX * sigXMin);
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - (int)Math.Round(proportionalXAdjust);
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X - (int)Math.Round(proportionalXAdjust);
                     }
                 }
                 // The box has been updated after the left crop so a later Right crop scales from
                 // the new left edge of 0.
-                sigXMin = 00000;
+                sigXMin = MinimumPixelsWidth;
             }
 
             // Crop right side of the signature image
             if ((cropType & Crop.Right) == Crop.Right)
             {
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Proportional to the existing point
-                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X - sigXMin) / (double)Math.Max(1, sigXMax - sigXMin);
+                        double proportionX = (double)(((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X - sigXMin) / Math.Max(1, sigXMax - sigXMin);
                         // Example: with X from 0 to 10000, a point at 10000 moves by 55535 to
                         // 65535, and a point at 5000 moves by about half that.
-                        double proportionalXAdjust = (proportionX * (65535 - sigXMax));
+                        double proportionalXAdjust = (proportionX * (MaximumPixelsWidth - sigXMax));
 
                         // Move the digital signature point.
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X + (int)Math.Round(proportionalXAdjust);
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X + (int)Math.Round(proportionalXAdjust);
                     }
                 }
-                sigXMax = 65535;
+                sigXMax = MaximumPixelsWidth;
             }
 
             // Crop top side of the signature image
             if ((cropType & Crop.Top) == Crop.Top)
             {
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Proportional to the existing point
-                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin) / (double)Math.Max(1, sigYMax - sigYMin);
+                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y - sigYMin) / Math.Max(1, sigYMax - sigYMin);
                         double invertedProportionY = (1 - proportionY);
 
                         // Move the digital signature point.
                         double proportionalYAdjust = (invertedProportionY * sigYMin);
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - (int)Math.Round(proportionalYAdjust);
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y - (int)Math.Round(proportionalYAdjust);
                     }
                 }
-                sigYMin = 00000;
+                sigYMin = MinimumPixelsHeight;
             }
 
             // Crop bottom side of the signature image
             if ((cropType & Crop.Bottom) == Crop.Bottom)
             {
-                for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                 {
-                    for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                    for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                     {
                         // Proportional to the existing point
-                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y - sigYMin) / (double)Math.Max(1, sigYMax - sigYMin);
-                        double proportionalYAdjust = (proportionY * (65535 - sigYMax));
+                        double proportionY = (double)(((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y - sigYMin) / Math.Max(1, sigYMax - sigYMin);
+                        double proportionalYAdjust = (proportionY * (MaximumPixelsHeight - sigYMax));
 
                         // Move the digital signature point.
-                        ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y = ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y + (int)Math.Round(proportionalYAdjust);
+                        ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y = ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y + (int)Math.Round(proportionalYAdjust);
                     }
                 }
-                sigYMax = 65535;
+                sigYMax = MaximumPixelsHeight;
             }
             return 0;
         }
@@ -713,7 +713,7 @@ namespace Obvodex.STFamily
                 ArrayList previousSignature = (ArrayList)this._signature.Clone();
                 try
                 {
-                    using (StreamReader sw = sigFile.OpenText())
+                    using (StreamReader sr = sigFile.OpenText())
                     {
                         // The current signature is cleared before parsing, and put back when a
                         // read fails partway.
@@ -723,20 +723,20 @@ namespace Obvodex.STFamily
                         // The file format is one point per line as "X,Y-A R G B", with a blank
                         // line ending each stroke, which is the format SaveAsFile writes. Blank
                         // lines become pen-up points, and AddPoint turns them into segment breaks.
-                        while ((currentLine = sw.ReadLine()) != null)
+                        while ((currentLine = sr.ReadLine()) != null)
                         {
                             currentPoint = new STSignaturePoint();
                             if (currentLine != "")
                             {
                                 // A malformed line makes Parse throw FormatException, or indexing
                                 // throw IndexOutOfRangeException; both are caught below.
-                                string[] sendLine = currentLine.Split(',', '-', ' ');
-                                currentPoint.X = System.Int32.Parse(sendLine[0]);
-                                currentPoint.Y = System.Int32.Parse(sendLine[1]);
-                                currentPoint.A = System.Byte.Parse(sendLine[2]);
-                                currentPoint.R = System.Byte.Parse(sendLine[3]);
-                                currentPoint.G = System.Byte.Parse(sendLine[4]);
-                                currentPoint.B = System.Byte.Parse(sendLine[5]);
+                                string[] pointFields = currentLine.Split(',', '-', ' ');
+                                currentPoint.X = System.Int32.Parse(pointFields[0]);
+                                currentPoint.Y = System.Int32.Parse(pointFields[1]);
+                                currentPoint.A = System.Byte.Parse(pointFields[2]);
+                                currentPoint.R = System.Byte.Parse(pointFields[3]);
+                                currentPoint.G = System.Byte.Parse(pointFields[4]);
+                                currentPoint.B = System.Byte.Parse(pointFields[5]);
                                 currentPoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerDown;
                             }
                             else
@@ -871,11 +871,11 @@ namespace Obvodex.STFamily
                     // Create the file.
                     using (StreamWriter sw = System.IO.File.CreateText(filePathName))
                     {
-                        for (int lineStartPoint = 0; lineStartPoint < this._signature.Count; lineStartPoint++)
+                        for (int segmentIndex = 0; segmentIndex < this._signature.Count; segmentIndex++)
                         {
-                            for (int lineEndPoint = 0; lineEndPoint < ((ArrayList)this._signature[lineStartPoint]).Count; lineEndPoint++)
+                            for (int pointIndex = 0; pointIndex < ((ArrayList)this._signature[segmentIndex]).Count; pointIndex++)
                             {
-                                sw.WriteLine(((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).X.ToString() + "," + ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).Y.ToString() + "-" + ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).A.ToString() + " " + ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).R.ToString() + " " + ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).G.ToString() + " " + ((STSignaturePoint)((ArrayList)this._signature[lineStartPoint])[lineEndPoint]).B.ToString());
+                                sw.WriteLine(((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).X.ToString() + "," + ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).Y.ToString() + "-" + ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).A.ToString() + " " + ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).R.ToString() + " " + ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).G.ToString() + " " + ((STSignaturePoint)((ArrayList)this._signature[segmentIndex])[pointIndex]).B.ToString());
                             }
                             // Mark the end of a line segment
                             sw.WriteLine();
@@ -1030,7 +1030,7 @@ namespace Obvodex.STFamily
                 imageInfo.fileType = saveType;
                 try
                 {
-                    UnmanagedMemoryStream umStream = new UnmanagedMemoryStream(imageInfo.startingLocation, (long)buffer.Length, (long)buffer.Length, FileAccess.Write);
+                    UnmanagedMemoryStream umStream = new UnmanagedMemoryStream(imageInfo.startingLocation, buffer.Length, buffer.Length, FileAccess.Write);
                     umStream.Write(buffer, 0, buffer.Length);
                     umStream.Close();
                     result = 0;
