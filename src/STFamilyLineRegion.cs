@@ -11,10 +11,10 @@ namespace Obvodex.STFamily
         /// <summary>
         /// Background defaults to opaque white (all four channels 255) unless set.
         /// </summary>
-        private byte _backgroundColorAlpha = (byte)255;
-        private byte _backgroundColorBlue = (byte)255;
-        private byte _backgroundColorGreen = (byte)255;
-        private byte _backgroundColorRed = (byte)255;
+        private byte _backgroundColorAlpha = 255;
+        private byte _backgroundColorBlue = 255;
+        private byte _backgroundColorGreen = 255;
+        private byte _backgroundColorRed = 255;
 
         private int _containerNumber = -1;
 
@@ -26,7 +26,7 @@ namespace Obvodex.STFamily
         /// Foreground defaults to opaque black: alpha 255, while red, green and blue stay at the
         /// byte default of 0.
         /// </summary>
-        private byte _foregroundColorAlpha = (byte)255;
+        private byte _foregroundColorAlpha = 255;
         private byte _foregroundColorBlue;
         private byte _foregroundColorGreen;
         private byte _foregroundColorRed;
